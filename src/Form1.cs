@@ -138,6 +138,9 @@ namespace TorveRex
             string resourceName1 = "TorveRex.Resources.DrasatroPasslock.exe";
             string resourceName2 = "TorveRex.Resources.DrasatroPasslock.pdb";
             string resourceName3 = "TorveRex.Resources.DrasatroPasslock.exe.config";
+            // Each run, a retry included, counts its copies from zero.
+            copiedFiles = 0;
+            progressBar1.Value = 0;
             try
             {
                 CopyResourceFile(resourceName1, outputFilePath1);
