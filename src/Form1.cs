@@ -184,6 +184,12 @@ namespace TorveRex
                     }
 
                 }
+                else
+                {
+                    // Any other failure, such as access denied, is shown, and the updater ends.
+                    MessageBox.Show(ex.Message, lang ? "TorveRex" : "Update Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    Application.Exit();
+                }
             }
         }
         private void LoadLoc()

@@ -136,6 +136,19 @@ namespace TorveRex.Tests
         }
 
         [Fact]
+        public void AccessDeniedIsShownAndEnds()
+        {
+            // A folder standing at pass.exe makes writing it fail with access denied, not IOException.
+            Directory.CreateDirectory(Path.Combine(installFolder, "pass.exe"));
+
+            List<string> seen = Run("en-US");
+
+            Assert.Single(seen);
+            Assert.StartsWith("Update Error|Access to the path", seen[0]);
+            Assert.False(File.Exists(Path.Combine(installFolder, "pass.pdb")));
+        }
+
+        [Fact]
         public void RetryAfterPartialCopyWritesAllFilesAndEnds()
         {
             Directory.CreateDirectory(installFolder);
