@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Drawing.Text;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
