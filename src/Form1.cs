@@ -10,14 +10,14 @@ namespace TorveRex
     public partial class Form1 : Form
     {
         private int copiedFiles = 0;
-        private bool lang = false;
+        private bool isRussian = false;
         public Form1()
         {
             InitializeComponent();
         }
         private void Form1_Load(object sender, EventArgs e)
         {
-            // LoadLoc must run first because RunInstall reads lang to choose the language of every
+            // LoadLoc must run first because RunInstall reads isRussian to choose the language of every
             // dialog it shows.
             LoadLoc();
             RunInstall();
@@ -48,7 +48,7 @@ namespace TorveRex
             // file, Value is 3 and the label reads "(3/3)".
             progressBar1.Value += 1;
             copiedFiles++;
-            if (lang)
+            if (isRussian)
             {
                 label2.Text = $"Копирование файлов ({copiedFiles}/3)";
             }
@@ -70,7 +70,7 @@ namespace TorveRex
             string outputFolder = Path.Combine(programFilesPath, "Drasatro", "Passlock");
             if (!Directory.Exists(outputFolder))
             {
-                if (lang)
+                if (isRussian)
                 {
                     DialogResult result = MessageBox.Show("Не удалось найти Drasatro Passlock по пути:\n"+outputFolder+".\nПожалуйста, выберите папку, где у вас установлен Drasatro Passlock.", 
                         "TorveRex", MessageBoxButtons.OKCancel, MessageBoxIcon.Warning);
@@ -155,7 +155,7 @@ namespace TorveRex
                 // Only IOException brings up the retry prompt.
                 if (ex is IOException)
                 {
-                    if (lang)
+                    if (isRussian)
                     {
                         DialogResult retry = MessageBox.Show("Не удалось обновить Drasatro Passlock. Закройте все окна Drasatro Passlock, и повторите попытку", "TorveRex", MessageBoxButtons.RetryCancel, MessageBoxIcon.Error);
                         if (retry == DialogResult.Retry)
@@ -186,7 +186,7 @@ namespace TorveRex
                 else
                 {
                     // Any other failure, such as access denied, is shown, and the updater ends.
-                    MessageBox.Show(ex.Message, lang ? "TorveRex" : "Update Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(ex.Message, isRussian ? "TorveRex" : "Update Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     Application.Exit();
                 }
             }
@@ -199,13 +199,13 @@ namespace TorveRex
             // Russian-speaking region falls through to English.
             if (cultureName == "ru-RU" || cultureName == "uk-UA" || cultureName == "kk-KZ")
             {
-                lang = true;
+                isRussian = true;
                 label1.Text = "Обновление Drasatro Passlock...";
                 label2.Text = $"Копирование файлов ({copiedFiles}/3)";
             }
             else
             {
-                lang = false;
+                isRussian = false;
                 label1.Text = "Updating Drasatro Passlock...";
                 label2.Text = $"Copying files ({copiedFiles}/3)";
             }
