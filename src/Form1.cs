@@ -130,24 +130,24 @@ namespace TorveRex
             }
             // The bundled DrasatroPasslock.* resources are written under the target names pass.*.
             // The exe, pdb and config names must stay paired.
-            string outputFilePath1 = Path.Combine(outputFolder, "pass.exe");
-            string outputFilePath2 = Path.Combine(outputFolder, "pass.pdb");
-            string outputFilePath3 = Path.Combine(outputFolder, "pass.exe.config");
+            string exePath = Path.Combine(outputFolder, "pass.exe");
+            string pdbPath = Path.Combine(outputFolder, "pass.pdb");
+            string configPath = Path.Combine(outputFolder, "pass.exe.config");
 
-            string resourceName1 = "TorveRex.Resources.DrasatroPasslock.exe";
-            string resourceName2 = "TorveRex.Resources.DrasatroPasslock.pdb";
-            string resourceName3 = "TorveRex.Resources.DrasatroPasslock.exe.config";
+            string exeResource = "TorveRex.Resources.DrasatroPasslock.exe";
+            string pdbResource = "TorveRex.Resources.DrasatroPasslock.pdb";
+            string configResource = "TorveRex.Resources.DrasatroPasslock.exe.config";
             // Each run, a retry included, counts its copies from zero.
             copiedFiles = 0;
             progressBar1.Value = 0;
             try
             {
-                CopyResourceFile(resourceName1, outputFilePath1);
-                CopyResourceFile(resourceName2, outputFilePath2);
-                CopyResourceFile(resourceName3, outputFilePath3);
+                CopyResourceFile(exeResource, exePath);
+                CopyResourceFile(pdbResource, pdbPath);
+                CopyResourceFile(configResource, configPath);
                 // The updated program is started before this updater exits. A failure in any copy
                 // skips both steps.
-                Process.Start(outputFilePath1);
+                Process.Start(exePath);
                 Application.Exit();
             }
             catch (Exception ex)
