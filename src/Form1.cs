@@ -25,8 +25,7 @@ namespace TorveRex
 
         private void CopyResourceFile(string resourceName, string outputFilePath)
         {
-            Assembly assembly = Assembly.GetExecutingAssembly();
-            using (Stream resourceStream = assembly.GetManifestResourceStream(resourceName))
+            using (Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName))
             {
                 // A missing resource returns before the progress and counter updates, so that file
                 // is not counted.
@@ -193,8 +192,7 @@ namespace TorveRex
         }
         private void LoadLoc()
         {
-            CultureInfo currentCulture = CultureInfo.CurrentCulture;
-            string cultureName = currentCulture.Name;
+            string cultureName = CultureInfo.CurrentCulture.Name;
             // This is an exact match on full culture names. A neutral "ru" or any other
             // Russian-speaking region falls through to English.
             if (cultureName == "ru-RU" || cultureName == "uk-UA" || cultureName == "kk-KZ")
